@@ -149,5 +149,38 @@ namespace Agilent.SA.Web
 			
 			return instrument;
         }
+
+        /// <summary>
+        /// Returns a reference to the Instrument's softkey panel diagnostics
+        /// </summary>
+        /// <returns></returns>
+        public IHelpDiagnostics GetHelpDiagnostics()
+        {
+            return GetHelpDiagnostics(System.Environment.MachineName);
+        }
+
+        /// <summary>
+        /// Returns a reference to the Instrument's softkey panel diagnostics
+        /// </summary>
+        /// <param name="hostName"></param>
+        /// <returns></returns>
+        public IHelpDiagnostics GetHelpDiagnostics(string hostName)
+        {
+            string URL = string.Format("tcp://{0}:{1}/{2}", hostName, _instrumentPort, typeof(IHelpDiagnostics).ToString());
+			// Same probe-then-null pattern as GetWebInstrument: callers must check for null.
+			IHelpDiagnostics instrument = (IHelpDiagnostics)RemotingServices.Connect(typeof(IHelpDiagnostics), URL);
+			
+            try
+            {
+				 // Perform a method call on the Remote Object
+				 string type = instrument.ToString();
+			} 
+			catch (Exception)
+            {
+				instrument = null;
+			}
+			
+			return instrument;
+        }
     }
 }

@@ -35,6 +35,7 @@ namespace Agilent.SA.Web.Tests
                 WebHelper helper = new FreshHelper();
                 Assert.Null(helper.GetWebInstrument(Host));
                 Assert.Null(helper.GetFrontPanel(Host));
+                Assert.Null(helper.GetHelpDiagnostics(Host));
 
                 // A key without the value is skipped for the next path.
                 StandInFixture.SetPort(StandInFixture.FirstPath, null);
@@ -64,6 +65,30 @@ namespace Agilent.SA.Web.Tests
             WebHelper.Instance.GetFrontPanel(Host).KeyEntry(KeyType.Single);
             Assert.Contains("Single", instrument.GetResults());
             Assert.NotEmpty(instrument.GetCaptureBytes());
+        }
+
+        [Fact]
+        public void HelpDiagnosticsReadsThePanelThatAHardkeyOpened()
+        {
+            IHelpDiagnostics help = WebHelper.Instance.GetHelpDiagnostics(Host);
+            IFrontPanel panel = WebHelper.Instance.GetFrontPanel(Host);
+            panel.KeyEntry(KeyType.Frequency);
+            string frequencyKey = help.SoftKeyName(2);
+            panel.KeyEntry(KeyType.Amplitude);
+            Assert.Equal("Amplitude", help.CurrentPanelName);
+            Assert.NotEqual(frequencyKey, help.SoftKeyName(2));
+
+            string name = help.SoftKeyName(2);
+            Assert.Equal(help.KeyHelpIdByPosition(2), help.KeyHelpIdByName(name));
+            Assert.NotEmpty(help.KeyScpiCommand(2));
+            Assert.Equal(help.KeyScpiCommand(2), help.KeyScpiCommand(name));
+
+            help.Enable(3, false);
+            help.Activate(3);
+            Assert.False(help.IsSoftkeySelected(3));
+            help.Enable(3, true);
+            help.Activate(3);
+            Assert.True(help.IsSoftkeySelected(3));
         }
     }
 }
