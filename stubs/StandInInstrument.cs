@@ -1,6 +1,5 @@
-// Stand-in for the instrument's application: the instrument is a device and is not rebuilt here.
-// This program only serves the remote interfaces that WebHelper connects to, over a TcpChannel,
-// from one shared state, so that the library's callers can be run and tested.
+// Stand-in for the instrument's application (the instrument is a device, not rebuilt here): it
+// serves the remote interfaces that WebHelper connects to from one plain shared state.
 using System;
 using System.Collections.Generic;
 using System.Collections.Specialized;
@@ -41,15 +40,13 @@ namespace Agilent.SA.Web.StandIn
         private static readonly Dictionary<KeyType, SoftKey[]> _panels = new Dictionary<KeyType, SoftKey[]>
         {
             { KeyType.Frequency, new[] {
-                new SoftKey("Center Freq", SoftKeyVariants.ActiveFunctionButton, ":FREQuency:CENTer"),
-                new SoftKey("Start Freq", SoftKeyVariants.ActiveFunctionButton, ":FREQuency:STARt"),
-                new SoftKey("Stop Freq", SoftKeyVariants.ActiveFunctionButton, ":FREQuency:STOP"),
-                new SoftKey("CF Step", SoftKeyVariants.AutoButton, ":FREQuency:CENTer:STEP", ":FREQuency:CENTer:STEP:AUTO") } },
+                new SoftKey("Center Freq", SoftKeyVariants.ActiveFunctionButton, ":FREQ:CENT"),
+                new SoftKey("Span", SoftKeyVariants.ActiveFunctionButton, ":FREQ:SPAN"),
+                new SoftKey("CF Step", SoftKeyVariants.AutoButton, ":FREQ:CENT:STEP", ":FREQ:CENT:STEP:AUTO") } },
             { KeyType.Amplitude, new[] {
-                new SoftKey("Ref Level", SoftKeyVariants.ActiveFunctionButton, ":DISPlay:WINDow:TRACe:Y:RLEVel"),
-                new SoftKey("Attenuation", SoftKeyVariants.BranchButton, ":POWer:ATTenuation", ":POWer:ATTenuation:AUTO"),
-                new SoftKey("Scale/Div", SoftKeyVariants.ActiveFunctionButton, ":DISPlay:WINDow:TRACe:Y:PDIVision"),
-                new SoftKey("Scale Type", SoftKeyVariants.OneOfNSelectionButton, ":DISPlay:WINDow:TRACe:Y:SPACing") } }
+                new SoftKey("Ref Level", SoftKeyVariants.ActiveFunctionButton, ":DISP:WIND:TRAC:Y:RLEV"),
+                new SoftKey("Attenuation", SoftKeyVariants.BranchButton, ":POW:ATT", ":POW:ATT:AUTO"),
+                new SoftKey("Scale Type", SoftKeyVariants.OneOfNSelectionButton, ":DISP:WIND:TRAC:Y:SPAC") } }
         };
 
         private static readonly object _lock = new object();
@@ -111,7 +108,7 @@ namespace Agilent.SA.Web.StandIn
         }
 
         /// <summary>
-        /// Every key press, from the front panel or from help diagnostics, goes through here.
+        /// Every key press, from the front panel or from help diagnostics.
         /// </summary>
         private void Press(KeyType key, string entry)
         {
@@ -144,14 +141,9 @@ namespace Agilent.SA.Web.StandIn
         {
             lock (_lock)
             {
-                StringBuilder text = new StringBuilder("Panel: " + CurrentPanelName + "\n");
-                foreach (KeyValuePair<int, KeyValuePair<string, bool>> key in CurrentSoftKeySelectedStatus())
-                {
-                    text.AppendFormat("  {0} {1}{2}\n", key.Key, key.Value.Key, key.Value.Value ? " (selected)" : "");
-                }
-                text.AppendFormat("Keys pressed: {0}\nHelp mode: {1}\nControl: {2}\n", string.Join(", ", _keysPressed),
+                return string.Format("Panel: {0}, selected: {1}\nKeys pressed: {2}\nHelp mode: {3}\nControl: {4}\n",
+                    CurrentPanelName, SoftKeyName(_selected), string.Join(", ", _keysPressed),
                     _helpMode ? "on" : "off", _remoteControl ? "remote" : "front panel");
-                return text.ToString();
             }
         }
 
@@ -293,7 +285,7 @@ namespace Agilent.SA.Web.StandIn
 
         public void ActivateHardkey(KeyType entry)
         {
-            Press(entry, entry.ToString());
+            KeyEntry(entry);
         }
 
         public void InitiateHelp()
