@@ -112,7 +112,7 @@ namespace Agilent.SA.Web.Tests
             finally
             {
                 StandInFixture.SetPorts(_fixture.Port, null);
-                new FreshHelper();
+                new FreshHelper(); // the other cases use the stand-in's port again
             }
         }
 
