@@ -107,7 +107,7 @@ namespace Agilent.SA.Web
             try
             {
 				 // Perform a method call on the Remote Object
-				 string type = instrument.ToString();
+				 instrument.ToString();
 			} 
 			catch (Exception)
             {
@@ -140,7 +140,7 @@ namespace Agilent.SA.Web
             try
             {
 				 // Perform a method call on the Remote Object
-				 string type = instrument.ToString();
+				 instrument.ToString();
 			} 
 			catch (Exception)
             {
@@ -173,7 +173,7 @@ namespace Agilent.SA.Web
             try
             {
 				 // Perform a method call on the Remote Object
-				 string type = instrument.ToString();
+				 instrument.ToString();
 			} 
 			catch (Exception)
             {
