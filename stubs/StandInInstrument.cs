@@ -181,7 +181,7 @@ namespace Agilent.SA.Web.StandIn
         public StringCollection CurrentSoftKeyNames()
         {
             StringCollection names = new StringCollection();
-            for (int position = 1; position <= 7; position++)
+            for (int position = 1; position <= (int)KeyType.SoftKey7; position++)
             {
                 names.Add(SoftKeyName(position));
             }
@@ -191,7 +191,7 @@ namespace Agilent.SA.Web.StandIn
         public IDictionary<int, KeyValuePair<string, bool>> CurrentSoftKeySelectedStatus()
         {
             Dictionary<int, KeyValuePair<string, bool>> status = new Dictionary<int, KeyValuePair<string, bool>>();
-            for (int position = 1; position <= 7; position++)
+            for (int position = 1; position <= (int)KeyType.SoftKey7; position++)
             {
                 status[position] = new KeyValuePair<string, bool>(SoftKeyName(position), IsSoftkeySelected(position));
             }
